@@ -1,0 +1,81 @@
+using System;
+using System.Runtime.InteropServices;
+using System.ComponentModel;
+
+namespace DRALAREN.Guide.Common
+{
+    /// <summary>
+    /// Given user credentials check that they are valid
+    /// </summary>
+    public class WindowsUserLogonValidator
+    {
+        [DllImport("advapi32.dll", SetLastError = true, CharSet = CharSet.Unicode)]
+        public static extern bool LogonUser(string lpszUsername, string lpszDomain, string lpszPassword,
+        int dwLogonType, int dwLogonProvider, ref IntPtr phToken);
+
+        [DllImport("kernel32.dll", CharSet = CharSet.Auto)]
+        public static extern bool CloseHandle(IntPtr handle);
+
+        /// <summary>
+        /// Check if a user with a match password and domain exists
+        /// </summary>
+        /// <param name="userName"></param>
+        /// <param name="password"></param>
+        /// <param name="domainName"></param>
+        /// <param name="error">The error message if the validation fails</param>
+        /// <returns></returns>
+        public static bool ValidateUser(string userName, string password, string domainName, out string error)
+        {
+            bool ret = false;
+            error = string.Empty;
+            IntPtr token = IntPtr.Zero;
+            try
+            {
+                // Validate the user.
+                ret = LogonUser(userName, // user name
+                                domainName, // domain
+                                password, // password
+                                (int)WindowsLogonProvider.LOGON32_LOGON_INTERACTIVE, // log on type
+                                (int)WindowsLogonService.LOGON32_PROVIDER_DEFAULT, // log on provider
+                                ref token // access token
+                                );
+                if (!ret)
+                {
+                    int ret1 = Marshal.GetLastWin32Error();
+                    Win32Exception w32ex =
+                        new Win32Exception(ret1);
+
+                    error = w32ex.Message + ".";
+                }
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            finally
+            {
+                if (token != IntPtr.Zero)
+                    CloseHandle(token);
+            }
+
+            return ret;
+        }
+
+        private enum WindowsLogonProvider : int
+        {
+            LOGON32_LOGON_INTERACTIVE = 2,
+            LOGON32_LOGON_NETWORK = 3,
+            LOGON32_LOGON_BATCH = 4,
+            LOGON32_LOGON_SERVICE = 5,
+            LOGON32_LOGON_UNLOCK = 7
+        }
+
+        private enum WindowsLogonService : int
+        {
+            LOGON32_PROVIDER_DEFAULT = 0,
+            LOGON32_PROVIDER_WINNT35 = 1,
+            LOGON32_PROVIDER_WINNT40 = 2,
+            LOGON32_PROVIDER_WINNT50 = 3
+        }
+    }
+}
