@@ -1,10 +1,10 @@
 using System;
 using System.Collections.ObjectModel;
 using DRALAREN.WinPREP.ManagedCode;
-using MileVia.Shared.GeneralInterfaces;
+using CaliperLifeSciences.Shared.GeneralInterfaces;
 using DRALAREN.WPF.Framework;
 using System.Xml.Serialization;
-using MileVia.Maestro.MaestroProjectInterfaces;
+using CaliperLifeSciences.Maestro.MaestroProjectInterfaces;
 
 namespace DRALAREN.Guide.Common
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using MileVia.Maestro.PresentationModel;
 
 namespace DRALAREN.Guide.Common
 {

@@ -108,8 +108,7 @@ namespace DRALAREN.Guide.Common
             // Validate property  
             string error = null;
 
-            // The message key string is returned as the error text, so it must match whatever the
-            // UI looks up.
+            // The error text is the message of the key in the string table.
             switch (propertyName) 
             {  
                 case "FileName": 

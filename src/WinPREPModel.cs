@@ -63,6 +63,7 @@ namespace DRALAREN.Guide.Common
 		public WinPREPModel(IInstrumentEvents instrumentEvents, DRALAREN.WinPREP.ManagedCode.IInstrumentRequestVisitor instrumentRequestVisitor, bool isStartedFromDesktop)
 			: this(instrumentEvents, instrumentRequestVisitor)
 		{
+			m_isStartedFromDesktop = isStartedFromDesktop;
 			InitializeLights(isStartedFromDesktop);
 		}
 

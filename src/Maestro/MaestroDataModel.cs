@@ -16,6 +16,7 @@ namespace DRALAREN.Guide.Common.Maestro
     using CaliperLifeSciences.Shared.Consumables;
     using CaliperLifeSciences.Shared.VariablesInterfaces;
     using WinPREP.ManagedCode;
+    using DRALAREN.Tools;
 
     /// <summary>
     /// Maestro data model class to retrieve the maestro information

@@ -46,7 +46,7 @@ namespace PESControllerLib
         int GetCurrentContext([In] int ThreadID);
         
         [MethodImpl(MethodImplOptions.InternalCall), DispId(14)]
-        void UnregisterApplicationByName([MarshalAs(UnmanagedType.BStr), In] string strAppName, [MarshalAs(UnmanagedType.BStr), In] string strServerName);
+        void UnregisterApplicationByName([MarshalAs(UnmanagedType.BStr), In] string strAppName, [MarshalAs(UnmanagedType.BStr), In] string strServerName = "");
         
         /// <summary>
         /// pGroupType is ref, so the server may change the value passed in.
