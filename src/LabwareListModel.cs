@@ -231,7 +231,7 @@ namespace DRALAREN.Guide.Common
         /// The leading backslash is there because this name is joined by plain string concatenation
         /// in Save, not Path.Combine.
         /// </summary>
-        const string LabwareFileName = "\\~JAAData1.XML";
+        const string LabwareFileName = "\\~JAAData1.xml";
 
         /// <summary>
 		/// Loads the labware data from the file system.
