@@ -44,6 +44,7 @@ public class DeckAndLabwareTests
 		replaced.Note = "keep cold";
 		replaced.OnDeckAtStartOfProtocol = false;
 		replaced.EndOfProtocolAction = "Store";
+		replaced.NumPositions = 2;
 		Assert.True(labware.Add(plate));
 		Assert.True(labware.Add(replaced));
 		Assert.False(labware.Add(TestData.Labware("NoDeck", "")));
@@ -54,7 +55,7 @@ public class DeckAndLabwareTests
 		loaded.Load(TestData.DataModel);
 		Assert.Equal(new[] { "Plate1", "Plate2" }, loaded.LabwareList.Select(l => l.LabwareInstanceName));
 		Assert.Equal(new[] { "Buffer", "", "" }, loaded.LabwareList[0].ReagentList.Select(r => r.Name));
-		Assert.Empty(loaded.LabwareList[1].ReagentList);
+		Assert.Equal(new[] { "1", "2" }, loaded.LabwareList[1].ReagentList.Select(r => r.Position));
 
 		TestData.WriteState(new List<WinPREPOnDeckLabwareItem>
 		{
