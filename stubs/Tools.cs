@@ -61,12 +61,12 @@ namespace DRALAREN.Tools
 	public static class RegExp
 	{
 		/// <summary>
-		/// The captured groups of the first match (group 1 to n, without the whole match), or null
-		/// when the pattern does not match.
+		/// The captured groups (group 1 to n, without the whole match) when the pattern matches the
+		/// whole input, or null when it does not.
 		/// </summary>
 		public static List<string> RegExParse(string input, string pattern)
 		{
-			Match match = Regex.Match(input ?? string.Empty, pattern);
+			Match match = Regex.Match(input ?? string.Empty, @"\A(?:" + pattern + @")\z");
 			if (!match.Success)
 			{
 				return null;

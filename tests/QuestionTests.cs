@@ -95,5 +95,6 @@ public class QuestionTests
 		Assert.Null(period.Parse("90", out value));
 		Assert.Equal(TimeSpan.FromSeconds(90), value);
 		Assert.Equal("Time Period Parse failed", period.Parse("99999999999", out value));
+		Assert.Equal("The time period must have the form D H:M:S, H:M:S, M:S or S.", period.Parse("90 minutes", out value));
 	}
 }

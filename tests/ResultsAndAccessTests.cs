@@ -89,7 +89,8 @@ public class ResultsAndAccessTests
 		Assert.Equal("Read", barcode.DisplayStatus);
 		barcode.Skip = true;
 		Assert.Equal("Skipped", barcode.DisplayStatus);
-		Assert.Equal(new[] { "Skip", "DisplayStatus" }, changed);
+		barcode.Status = "Read failed";
+		Assert.Equal(new[] { "Skip", "DisplayStatus", "Status", "DisplayStatus" }, changed);
 	}
 
 	[Fact]

@@ -98,6 +98,9 @@ namespace DRALAREN.Guide.Guide
                 {
                     m_barcode.Status = value;
                     OnPropertyChanged( "Status" );
+                    // DisplayStatus shows the status unless Skip is set, so bindings to it must be
+                    // told to refresh as well.
+                    OnPropertyChanged("DisplayStatus");
                 }
             }
         }
