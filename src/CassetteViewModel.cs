@@ -65,7 +65,8 @@ namespace DRALAREN.Guide.Common
 			Name = fromCassetteViewModel.Name;
 			Capacity = fromCassetteViewModel.Capacity;
 			OnDeckAtStartOfProtocol = fromCassetteViewModel.OnDeckAtStartOfProtocol;
-			EndOfProtocolAction = fromCassetteViewModel.EndOfProtocolAction;
+			// The model's own value, not the "not applicable" text shown for an empty one.
+			EndOfProtocolAction = fromCassetteViewModel.m_cassette.EndOfProtocolAction;
 			Note = fromCassetteViewModel.Note;
 		}
 		

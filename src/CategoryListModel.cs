@@ -174,9 +174,11 @@ namespace DRALAREN.Guide.Common
                     fs.Close();
                     fs.Dispose();
                     // The serializer does not write ShowTreeView, so it is added back after every
-                    // save. This runs even after a failed save, and it can throw from the finally
-                    // block.
-                    GetOrSetShowTreeViewValue(_categoryFileName);
+                    // successful save; a failed save may have left a file that cannot be read.
+                    if (success)
+                    {
+                        GetOrSetShowTreeViewValue(_categoryFileName);
+                    }
                 }
             }
 

@@ -359,6 +359,10 @@ namespace DRALAREN.Guide.Common
                     ProtocolViewModelList.Add( protocolViewModel );
                 }
             }
+
+            // The filtered list is recomputed on each read, so bindings need this notice to pick
+            // up the rebuilt protocol list.
+            OnPropertyChanged("FilteredProtocolViewModelList");
         }
 
         #endregion

@@ -13,12 +13,12 @@ namespace DRALAREN.Guide.Common
 
     /// <summary>
     /// The parse pattern "M/d/yyyy" accepts single-digit months and days, so both "3/7/2024" and
-    /// the "03/07/2024" produced by StringFormat read back. A null provider means the current
-    /// culture's date separator applies.
+    /// the "03/07/2024" produced by StringFormat read back. The invariant culture keeps the slash
+    /// as the separator, as StringFormat writes it, whatever the current culture.
     /// </summary>
     public bool Parse(string value, out DateTime date)
     {
-      return DateTime.TryParseExact(value, "M/d/yyyy", null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date);
+      return DateTime.TryParseExact(value, "M/d/yyyy", CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out date);
     }
 
     protected override string ValidateValue()

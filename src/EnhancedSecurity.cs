@@ -116,7 +116,11 @@ namespace DRALAREN.Guide.Common
                     if (IniReadValue(settingsFile, "Security", "EnableAutoLogoff") == "Yes")
                     {
                         m_enableAutoLogoff = true;
-                        long.TryParse(IniReadValue(settingsFile, "Security", "Timeout"), out m_timeout);
+                        long timeout;
+                        if (long.TryParse(IniReadValue(settingsFile, "Security", "Timeout"), out timeout))
+                        {
+                            m_timeout = timeout;
+                        }
                     }
 
                 }
@@ -220,8 +224,11 @@ namespace DRALAREN.Guide.Common
         /// </summary>
         private static string GetInstrumentId21CFR()
         {
-            string[] instrumentList =
-                Registry.LocalMachine.OpenSubKey(@"SOFTWARE\GalleVan\Pe21cfr\InstrumentList").GetSubKeyNames();
+            string[] instrumentList;
+            using (RegistryKey instrumentListKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\GalleVan\Pe21cfr\InstrumentList"))
+            {
+                instrumentList = instrumentListKey.GetSubKeyNames();
+            }
 
             string instrumentId21cfr = string.Empty;
             // Assuming that a Janus is installed, find and return the instrument ID.
@@ -241,8 +248,10 @@ namespace DRALAREN.Guide.Common
         /// <returns></returns>
         private static string Get21CFRInstallationPath()
         {
-            RegistryKey openSubKey = Registry.LocalMachine.OpenSubKey(PE21CFR_REGISTRY_PATH);
-            return (string)openSubKey.GetValue("Installedpath");
+            using (RegistryKey openSubKey = Registry.LocalMachine.OpenSubKey(PE21CFR_REGISTRY_PATH))
+            {
+                return (string)openSubKey.GetValue("Installedpath");
+            }
             
         }
 
@@ -515,6 +524,9 @@ namespace DRALAREN.Guide.Common
                 {
                     strErrMsg = ESLoginFailed;
                     result = true;
+                    // The cached name is the previous user's; the next audit event reads the new one.
+                    UserName = string.Empty;
+                    DomainName = string.Empty;
                     userId = this.m_esController.GetPESServer().Logon();
                     if (userId != -1)
                     {
@@ -591,6 +603,9 @@ namespace DRALAREN.Guide.Common
                         m_esController.GetPESServer().Logoff(false);
                     }
                     strErrMsg = ESLoginFailed;
+                    // The cached name is the previous user's; the next audit event reads the new one.
+                    UserName = string.Empty;
+                    DomainName = string.Empty;
                     userId = m_esController.GetPESServer().LogonWithCredentials(domainName, userName,
                                                                                 password);
 

@@ -68,9 +68,8 @@ namespace DRALAREN.Guide.Common
                     }
 
                 }
-                // With no deck list model this returns -1 for every pair, so the order is not
-                // consistent and depends on the sort algorithm.
-                return -1;
+                // With no deck list model there is nothing to order by, so every pair is equal.
+                return 0;
             }
 		}
 
@@ -95,9 +94,9 @@ namespace DRALAREN.Guide.Common
 			/// <returns>compare order sign -1, 0, 1 determining sort order.</returns>
 			public int Compare(LabwareViewModel vm1, LabwareViewModel vm2)
 			{
-				// The default of -1 applies when there is no deck list model, which has the same
-				// inconsistent ordering as the sorter above.
-				int ret = -1;
+				// The default of 0 applies when there is no deck list model: every pair is equal,
+				// as in the sorter above.
+				int ret = 0;
 
                 if (null != LabwareViewModel.DeckListModel)
 			    {

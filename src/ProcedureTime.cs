@@ -39,9 +39,9 @@ namespace DRALAREN.Guide.Common
             // We don't have any valid estimate, so just return zero
             return 0;
          }
-         else if (Iterations > CumulativeIterations && ElapsedTime > CumulativeElapsedTime)
+         else if (CumulativeIterations == 0 || (Iterations > CumulativeIterations && ElapsedTime > CumulativeElapsedTime))
          {
-            // The current number of Iterations is the larger, so use that to determine the estimate
+            // The current number of Iterations is the larger (or the only one), so use that to determine the estimate
             remainingtime = ElapsedTime * (double)numberOfLoopsRemaining / Iterations;
          }
          else
@@ -49,8 +49,7 @@ namespace DRALAREN.Guide.Common
             // The Cumulative number of Iterations is the larger, so use that to determine the estimate
             remainingtime = CumulativeElapsedTime * (double)numberOfLoopsRemaining / CumulativeIterations;
          }
-         // Truncated to int, so very large estimates overflow before being widened back to Int64.
-         return (int)remainingtime; // note: the caller is responsible for converting to a more "better human" digestible format
+         return (Int64)remainingtime; // note: the caller is responsible for converting to a more "better human" digestible format
       }
       #endregion
    }

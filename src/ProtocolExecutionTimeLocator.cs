@@ -280,7 +280,7 @@ namespace DRALAREN.Guide.Common
 
             try
             {
-                fs = new FileStream(protocolTimesFilePath, FileMode.Open);
+                fs = new FileStream(protocolTimesFilePath, FileMode.Open, FileAccess.Read);
 
                 XmlSerializer xmlSerializer =
                     new XmlSerializer(typeof(ProtocolExecutionTimeLocator));

@@ -41,8 +41,7 @@ namespace DRALAREN.Guide.Common
         }
 
         /// <summary>
-        /// Throws NullReferenceException if procedureName is not stored, despite the note below;
-        /// the caller must start the procedure first.
+        /// Returns 0, no estimate, if procedureName is not stored.
         /// </summary>
         public long GetRemainingTime(string procedureName, 
                                      int numberOfLoopsRemaining)
@@ -51,6 +50,10 @@ namespace DRALAREN.Guide.Common
  
             // Running procedure may not have been stored in the ProcedureTime list
             ProcedureTime procedureTime = Find(procedureName);             
+            if (procedureTime == null)
+            {
+                return remainingTime;
+            }
 
             // Determine the index of the executing procedure in the stored protocol
             int index = this.ProcedureTimes.IndexOf(procedureTime );

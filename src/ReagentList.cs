@@ -54,7 +54,7 @@ namespace DRALAREN.Guide.Common
             {
                 // A missing file leaves the list unchanged and still returns true; any other error
                 // returns false.
-                fs = new FileStream(Path.Combine(dataModel.GetWorkingDirectory(), ReagentFileName), FileMode.Open);
+                fs = new FileStream(Path.Combine(dataModel.GetWorkingDirectory(), ReagentFileName), FileMode.Open, FileAccess.Read);
                 XmlSerializer xmlSerializer = new XmlSerializer(m_reagentList.GetType());
                 // If the XML root is not a reagent list, the cast gives null and later calls on
                 // m_reagentList throw.

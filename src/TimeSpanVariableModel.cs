@@ -26,9 +26,9 @@ namespace DRALAREN.Guide.Common
         @"\s*(\d+)\s*"
       };
       timeSpan = TimeSpan.Zero;
-      // Each pattern is expected to return one entry more than its groups. Starting at 4 matches
-      // "h:m:s"; the count drops by one for each pattern tried, ending at 1.
-      var entriesCount = 4;
+      // Each pattern is expected to return one entry more than its groups. Starting at 5 matches
+      // "d h:m:s"; the count drops by one for each pattern tried, ending at 2.
+      var entriesCount = 5;
       // The array is reused across patterns, so any slot not written by the matching pattern keeps
       // 0 from creation.
       var uintValues = new int[4];
@@ -41,12 +41,12 @@ namespace DRALAREN.Guide.Common
         //  only one expression will match, only examine the adjacent expressions.
         if (entries != null && entries.Count == entriesCount)
         {
-          // Entries are read from last to first, so the seconds land in index 0 and missing
-          // leading parts stay 0. For example, "5:30" gives seconds 30, minutes 5, hours 0, days
-          // 0.
+          // Entries are read from last to first, down to entry 1 (entry 0 is the whole match), so
+          // the seconds land in index 0 and missing leading parts stay 0. For example, "5:30"
+          // gives seconds 30, minutes 5, hours 0, days 0.
           int destination = entries.Count - 1;
           int uintIndex = 0;
-          while (destination >= 0)
+          while (destination >= 1)
           {
             // A number too large for int fails here and gives the unlocalized message instead of
             // the format message.

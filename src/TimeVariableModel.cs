@@ -18,7 +18,7 @@ namespace DRALAREN.Guide.Common
     /// </summary>
     public bool Parse(string value, out DateTime time)
     {
-      return DateTime.TryParseExact(value, "H:m:s", null, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out time);
+      return DateTime.TryParseExact(value, "H:m:s", CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AllowWhiteSpaces, out time);
     }
 
     protected override string ValidateValue()

@@ -38,9 +38,9 @@ namespace DRALAREN.Guide.Common
           variableModel = new TextVariableModel();
           InitVariableModel(variableModel, userQueryItem);
           // Doubled backslashes in the stored default are collapsed to single ones before the
-          // default is shown as a path. Value is set again because InitVariableModel copied the
-          // unconverted default.
-          variableModel.RuntimeVariableDefaultValue = variableModel.RuntimeVariableDefaultValue.Replace(@"\\", @"\");
+          // default is shown as a path; a missing default stays null. Value is set again because
+          // InitVariableModel copied the unconverted default.
+          variableModel.RuntimeVariableDefaultValue = variableModel.RuntimeVariableDefaultValue?.Replace(@"\\", @"\");
           variableModel.Value = variableModel.RuntimeVariableDefaultValue;
           break;
         case "ToggleButton":

@@ -443,10 +443,16 @@ namespace DRALAREN.Guide.Common
 			}
 			Trace.WriteLine("WinPREPModel::ExecuteMslRequest received.");
 			// Runs the MSL request under the application account's identity. Undo restores the
-			// caller's identity afterwards.
+			// caller's identity afterwards, also when the request throws.
 			WindowsImpersonationContext operationsContext = m_applicationAccountIdentity.Impersonate();
-			MslRequest.RunMslRequest(InstrumentRequestVisitor);
-			operationsContext.Undo();
+			try
+			{
+				MslRequest.RunMslRequest(InstrumentRequestVisitor);
+			}
+			finally
+			{
+				operationsContext.Undo();
+			}
 		}
 
 		private void ExecutionCompleted(int status)
@@ -854,6 +860,7 @@ namespace DRALAREN.Guide.Common
 			if (registryKey != null)
 			{
 				string ignoreCommErrors = registryKey.GetValue(s_ignoreCommErrorsRegistryKeyName) as string;
+				registryKey.Close();
 				if (ignoreCommErrors == null)
 				{
 					return false;
@@ -1017,6 +1024,7 @@ namespace DRALAREN.Guide.Common
 			{
 				const string VersionValue = "Current Version";
 				string version = multiProbePathKey.GetValue(VersionValue) as string;
+				multiProbePathKey.Close();
 				if (!string.IsNullOrEmpty(version))
 				{
 					const string PathvValue = "Path";
@@ -1025,6 +1033,7 @@ namespace DRALAREN.Guide.Common
 					if (multiProbeVersionPathKey != null)
 					{
 						string pathString = multiProbeVersionPathKey.GetValue(PathvValue) as string;
+						multiProbeVersionPathKey.Close();
 						if (!string.IsNullOrEmpty(pathString))
 						{
 							// The directory is the registered install path of the current version

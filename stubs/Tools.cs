@@ -61,8 +61,8 @@ namespace DRALAREN.Tools
 	public static class RegExp
 	{
 		/// <summary>
-		/// The captured groups (group 1 to n, without the whole match) when the pattern matches the
-		/// whole input, or null when it does not.
+		/// The whole match followed by the captured groups (group 1 to n), one entry more than the
+		/// pattern's groups, when the pattern matches the whole input, or null when it does not.
 		/// </summary>
 		public static List<string> RegExParse(string input, string pattern)
 		{
@@ -72,7 +72,7 @@ namespace DRALAREN.Tools
 				return null;
 			}
 			List<string> groups = new List<string>();
-			for (int i = 1; i < match.Groups.Count; i++)
+			for (int i = 0; i < match.Groups.Count; i++)
 			{
 				groups.Add(match.Groups[i].Value);
 			}

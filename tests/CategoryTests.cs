@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -31,7 +32,10 @@ public class CategoryTests
 		categories.ProtocolViewModelList.First(p => p.FileName == "pcr.mpt").Hidden = true;
 		Assert.Equal(new[] { "elisa.mpt", "wash.mpt" }, categories.FilteredProtocolViewModelList.Select(p => p.FileName));
 
+		List<string> changed = new List<string>();
+		categories.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
 		Assert.True(categories.Add(new CategoryViewModel(new CategoryModel { Name = "New" }, categories)));
+		Assert.Contains("FilteredProtocolViewModelList", changed);
 		Assert.Equal("New", categories.SelectedItem.Name);
 		Assert.True(categories.Rename(categories.SelectedItem, new CategoryViewModel(new CategoryModel { Name = "Setup" }, categories)));
 		Assert.True(categories.MoveUp(categories.CategoryViewModelList.Last()));

@@ -20,6 +20,11 @@ public class ListTests
 		Assert.True(loaded.Load(TestData.DataModel));
 		Assert.Equal("B-1", loaded.FindReagent("buffer").PartNumber);
 		Assert.Null(loaded.FindReagent("Water"));
+		// A file another reader holds open is still read.
+		using (File.OpenRead(Path.Combine(TestData.Dir, "Reagents.XML")))
+		{
+			Assert.True(new ReagentList().Load(TestData.DataModel));
+		}
 
 		Assert.Equal("The reagent name cannot be longer than 60 characters.", new ReagentModel { Name = new string('r', 61) }["Name"]);
 		Assert.Null(new ReagentModel { Name = new string('r', 60) }["Name"]);
@@ -128,6 +133,10 @@ public class ListTests
 		ObservableCollection<ActivityModel> activities = new ObservableCollection<ActivityModel> { new ActivityModel { Name = "Prime", Enabled = true }, new ActivityModel { Name = "Flush" } };
 		Assert.True(TestData.DataModel.SaveActivities("Activities.xml", activities));
 		Assert.Equal(new[] { "Prime", "Flush" }, TestData.DataModel.GetActivities("Activities.xml").Select(a => a.Name));
+		using (File.OpenRead(Path.Combine(TestData.Dir, "Activities.xml")))
+		{
+			Assert.Equal(2, TestData.DataModel.GetActivities("Activities.xml").Count);
+		}
 		Assert.Throws<FileNotFoundException>(() => TestData.DataModel.GetActivities("Missing.xml"));
 
 		EditBuildEngine engine = new EditBuildEngine { TypeIsZephyr = true };

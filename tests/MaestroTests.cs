@@ -110,10 +110,10 @@ public class MaestroTests
 		Assert.Equal(new[] { "Setup", "Operator", "Ann", "Who runs it" }, new[] { first.PageTitle, first.RuntimeVariableName, first.RuntimeVariableDefaultValue, first.HelpText });
 		Assert.Equal(new[] { "Setup", "Run" }, m_model.GetQuestionCategories(m_model.GetQuestions(request.QueryItems)).Select(g => g.Name));
 
-		HostDataModel hidden = new HostDataModel { EditBuildEngine = m_engine };
+		// A protocol opened after it, whose startup method hides the dialog, asks nothing.
 		m_application.Programs[0].HideParametersDialog = true;
-		Assert.True(hidden.OpenProtocol("Assay.app"));
-		Assert.False(hidden.GetInitialUserQuery(frontEnd));
+		Assert.True(m_model.OpenProtocol("Assay.app"));
+		Assert.False(m_model.GetInitialUserQuery(frontEnd));
 	}
 
 	[Fact]

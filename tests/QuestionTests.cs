@@ -41,6 +41,7 @@ public class QuestionTests
 		Assert.Equal("time period", questions[7].FriendlyVariableTypeName);
 		Assert.Equal(new[] { "Setup", "Run" }, TestData.DataModel.GetQuestionCategories(questions.Take(9).ToList()).Select(g => g.Name));
 		Assert.Empty(TestData.DataModel.GetQuestions(null));
+		Assert.Null(Question("FileBrowser", null).Value);
 	}
 
 	[Fact]

@@ -171,6 +171,13 @@ public class WinPREPRunTests : IDisposable
 		{
 			next.Shutdown();
 		}
+
+		// A procedure not stored gives no estimate; one whose stored passes counted no iterations
+		// is estimated from the current pass: 1 second for 2 iterations, 3 left.
+		ProtocolTime times = new ProtocolTime();
+		times.ProcedureTimes.Add(new ProcedureTime { ProcedureName = "Main", Iterations = 2, ElapsedTime = 1, CumulativeElapsedTime = 5 });
+		Assert.Equal(0, times.GetRemainingTime("Other", 3));
+		Assert.Equal(1, times.GetRemainingTime("Main", 3));
 	}
 
 	private ProtocolTime WaitForStoredTimes()

@@ -153,11 +153,15 @@ namespace DRALAREN.Guide.Common.Maestro
                     _layouts = protocol.GetLayouts();
 
                     IProgram mainMethod = protocol.GetProgramWithID(protocol.StartupMethod);
-                    // When the startup method hides its parameter dialog, Parameters is not reset
-                    // and keeps whatever value it had before.
+                    // When the startup method hides its parameter dialog, there are no
+                    // parameters to ask for, so an earlier protocol's are not kept.
                     if (!mainMethod.HideParametersDialog)
                     {
                         Parameters = mainMethod.TheParameters;
+                    }
+                    else
+                    {
+                        Parameters = null;
                     }
 
                     GenerateProcedureList(Path.GetFileName(protocolName));
@@ -228,8 +232,8 @@ namespace DRALAREN.Guide.Common.Maestro
             catch (Exception e)
             {
                 System.Diagnostics.Trace.WriteLine("Error while shutdown Maestro client, MaestroModel.ShutDownClient - " + e.Message.ToString());
-                // Failures still report true, so callers treat the client as shut down.
-                return true;
+                // The client was not shut down.
+                return false;
             }
         }
 
@@ -467,6 +471,7 @@ namespace DRALAREN.Guide.Common.Maestro
             if (softwareRegKey != null)
             {
                 workingDirectory = softwareRegKey.GetValue("MaestroRoot") as string;
+                softwareRegKey.Close();
             }
             else
             {

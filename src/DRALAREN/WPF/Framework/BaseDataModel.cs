@@ -188,9 +188,7 @@ namespace DRALAREN.WPF.Framework
 
             try
             {
-                // FileMode.Open with default access opens for read and write, so a read-only file
-                // fails here.
-                fs = new FileStream(activityListFilePath, FileMode.Open);
+                fs = new FileStream(activityListFilePath, FileMode.Open, FileAccess.Read);
 
                 XmlSerializer serializer = new XmlSerializer(typeof(List<ActivityModel>));
 
