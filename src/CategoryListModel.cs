@@ -121,22 +121,22 @@ namespace DRALAREN.Guide.Common
         /// </summary>
         private string GetOrSetShowTreeViewValue(string categoryFileName)
         {
-            string PropoertyNameShowTreeView = "ShowTreeView";
+            string showTreeViewElementName = "ShowTreeView";
             XmlDocument xmlDoc = new XmlDocument();
             // With no resolver, external DTDs and entities are not fetched while loading.
             xmlDoc.XmlResolver = null;
             xmlDoc.Load(categoryFileName);
 
-            XmlNode sortNode = xmlDoc.SelectSingleNode("ArrayOfCategoryModel/" + PropoertyNameShowTreeView);
-            if (sortNode == null)
+            XmlNode showTreeViewNode = xmlDoc.SelectSingleNode("ArrayOfCategoryModel/" + showTreeViewElementName);
+            if (showTreeViewNode == null)
             {
-                sortNode = xmlDoc.CreateNode(XmlNodeType.Element, PropoertyNameShowTreeView, null);
+                showTreeViewNode = xmlDoc.CreateNode(XmlNodeType.Element, showTreeViewElementName, null);
 
-                sortNode.InnerText = ShowTreeView.ToString();
-                xmlDoc.DocumentElement.AppendChild(sortNode);
+                showTreeViewNode.InnerText = ShowTreeView.ToString();
+                xmlDoc.DocumentElement.AppendChild(showTreeViewNode);
                 xmlDoc.Save(categoryFileName);
             }
-            return sortNode.InnerText;
+            return showTreeViewNode.InnerText;
         }
 
 	/// <summary>
@@ -356,14 +356,14 @@ namespace DRALAREN.Guide.Common
             if (consideredList.Count != categoryNames.Length)
                 return false;
 
-            int index1 = 0;
+            int nameIndex = 0;
             foreach (String name in consideredList )
             {
-                if ( name != categoryNames[index1] )
+                if ( name != categoryNames[nameIndex] )
                 {
                     return false;
                 }
-                index1++;
+                nameIndex++;
             }
             return true;
         }

@@ -18,7 +18,7 @@ namespace DRALAREN.Guide.Common
         //
         protected readonly List<InstrumentConfiguration> m_instrumentConfigurationList;
 
-        private const string InstrumentImageFileName = "InstrumentConfigurations.XML";
+        private const string InstrumentConfigurationFileName = "InstrumentConfigurations.XML";
 
 
         //
@@ -50,7 +50,7 @@ namespace DRALAREN.Guide.Common
             {
                 // FileMode.Open throws FileNotFoundException when the file is missing; that case
                 // is caught below.
-                fs = new FileStream(Path.Combine(dataModel.GetWorkingDirectory(), InstrumentImageFileName), FileMode.Open,
+                fs = new FileStream(Path.Combine(dataModel.GetWorkingDirectory(), InstrumentConfigurationFileName), FileMode.Open,
                     FileAccess.Read);
 
                 var listSerializer = new XmlSerializer(m_instrumentConfigurationList.GetType());
@@ -70,7 +70,7 @@ namespace DRALAREN.Guide.Common
             }
             catch (Exception exception)
             {
-                Trace.WriteLine(InstrumentConfigurationList.InstrumentImageFileName + " could not be loaded: " +
+                Trace.WriteLine(InstrumentConfigurationList.InstrumentConfigurationFileName + " could not be loaded: " +
                                 DRALAREN.Tools.Misc.BuildExceptionMessage(exception, true));
 
                 // Any other failure, such as malformed XML, returns false. Items added before the

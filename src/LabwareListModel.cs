@@ -12,7 +12,7 @@ namespace DRALAREN.Guide.Common
     /// This is the labware list.
     /// </summary>
     /// <remarks>
-    /// There is also a reagent list.  See ReagentListModel.
+    /// There is also a reagent list.  See ReagentList.
     /// </remarks>
     public class LabwareListModel
     {

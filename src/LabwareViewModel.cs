@@ -388,11 +388,11 @@ namespace DRALAREN.Guide.Common
             {
                return null;
             }
-            string labwareImageFileName = Path.Combine(wd, Path.Combine(LabwareFilesDirectory, m_labware.LabwareDeckImageFileName));
-            string tmp = Misc.RemoveExtension(labwareImageFileName);
+            string labwareDeckImageFileName = Path.Combine(wd, Path.Combine(LabwareFilesDirectory, m_labware.LabwareDeckImageFileName));
+            string pathWithoutExtension = Misc.RemoveExtension(labwareDeckImageFileName);
             // Example: "Plate.png" at rotation 90 gives "Plate_Deck_90.png" in the same folder.
             // The file's existence is not checked.
-            return string.Format("{0}_Deck_{1}{2}", tmp, Rotation, Path.GetExtension(labwareImageFileName));
+            return string.Format("{0}_Deck_{1}{2}", pathWithoutExtension, Rotation, Path.GetExtension(labwareDeckImageFileName));
          }
       }
 
@@ -409,10 +409,10 @@ namespace DRALAREN.Guide.Common
             {
                return null;
             }
-            string labwareImageFileName = Path.Combine(wd, Path.Combine(LabwareFilesDirectory, m_labware.LabwareDeckImageFileName));
-            string tmp = Misc.RemoveExtension(labwareImageFileName);
+            string labwareDeckImageFileName = Path.Combine(wd, Path.Combine(LabwareFilesDirectory, m_labware.LabwareDeckImageFileName));
+            string pathWithoutExtension = Misc.RemoveExtension(labwareDeckImageFileName);
             // Example: "Plate.png" at rotation 90 gives "Plate_Deck_90_Overlay.png".
-            return string.Format("{0}_Deck_{1}_Overlay{2}", tmp, Rotation, Path.GetExtension(labwareImageFileName));
+            return string.Format("{0}_Deck_{1}_Overlay{2}", pathWithoutExtension, Rotation, Path.GetExtension(labwareDeckImageFileName));
          }
       }
 

@@ -134,12 +134,12 @@ namespace DRALAREN.Guide.Common
                                             string parentProcedureName)
         {
             ProcedureTime procedureTime = Find(ExecutingProtocolName, procedureName);
-            bool createNew = false;
+            bool isNewProcedure = false;
             if (procedureTime == null)
             {
                 // Add the new procedure to the stored protocol
                 procedureTime = new ProcedureTime();
-                createNew = true;
+                isNewProcedure = true;
             }
 
             // Reset everything
@@ -154,20 +154,20 @@ namespace DRALAREN.Guide.Common
             // Normally already present, because setting ExecutingProtocolName always creates the
             // entry; the creation here covers calls made before that setter.
             ProtocolTime protocolTime = Find(ExecutingProtocolName);
-            bool create = false;
+            bool isNewProtocol = false;
             if (protocolTime == null)
             {
                 // Add the new procedure to the stored protocol
                 protocolTime = new ProtocolTime();
-                create = true;
+                isNewProtocol = true;
             }
 
             protocolTime.ProtocolName = ExecutingProtocolName;
-            if (createNew)
+            if (isNewProcedure)
             {
                 protocolTime.ProcedureTimes.Add(procedureTime);
             }
-            if (create)
+            if (isNewProtocol)
             {
                 ProtocolTimes.Add(protocolTime);
             }

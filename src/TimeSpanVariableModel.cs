@@ -31,7 +31,7 @@ namespace DRALAREN.Guide.Common
       var entriesCount = 5;
       // The array is reused across patterns, so any slot not written by the matching pattern keeps
       // 0 from creation.
-      var uintValues = new int[4];
+      var partValues = new int[4];
       foreach (var s in regExParse)
       {
         List<string> entries = DRALAREN.Tools.RegExp.RegExParse(value, s);
@@ -45,18 +45,18 @@ namespace DRALAREN.Guide.Common
           // the seconds land in index 0 and missing leading parts stay 0. For example, "5:30"
           // gives seconds 30, minutes 5, hours 0, days 0.
           int destination = entries.Count - 1;
-          int uintIndex = 0;
+          int partIndex = 0;
           while (destination >= 1)
           {
             // A number too large for int fails here and gives the unlocalized message instead of
             // the format message.
-            if (!int.TryParse(entries[destination], out uintValues[uintIndex]))
+            if (!int.TryParse(entries[destination], out partValues[partIndex]))
               return "Time Period Parse failed";
             destination--;
-            uintIndex++;
+            partIndex++;
           }
           // TimeSpan normalises overflowing parts, so "90" seconds becomes 1 minute 30 seconds.
-          timeSpan = new TimeSpan(uintValues[3], uintValues[2], uintValues[1], uintValues[0]);
+          timeSpan = new TimeSpan(partValues[3], partValues[2], partValues[1], partValues[0]);
           return null;
         }
         else

@@ -915,16 +915,16 @@ namespace DRALAREN.Guide.Common
 				// domain.
 				using (PrincipalContext context = new PrincipalContext(ContextType.Machine))
 				{
-					bool usesTseGroup = false;
-					bool usesAdminGroup = IsUserMemberOf(userName, CalmelixTseUserGroup, context);
+					bool usesAdminGroup = false;
+					bool usesTseGroup = IsUserMemberOf(userName, CalmelixTseUserGroup, context);
 
-					if (!usesAdminGroup)
+					if (!usesTseGroup)
 					{
-						usesTseGroup = IsUserMemberOf(userName, CalmelixAdminUserGroup, context);
+						usesAdminGroup = IsUserMemberOf(userName, CalmelixAdminUserGroup, context);
 					}
 
 					// If neither group's membership is confirmed, need to ask for credentials.
-					if (usesAdminGroup || usesTseGroup)
+					if (usesTseGroup || usesAdminGroup)
 					{
 						// Finally, make sure the password is valid:
 						retValue = context.ValidateCredentials(userName.Trim(), password);
@@ -1027,12 +1027,12 @@ namespace DRALAREN.Guide.Common
 				multiProbePathKey.Close();
 				if (!string.IsNullOrEmpty(version))
 				{
-					const string PathvValue = "Path";
+					const string PathValue = "Path";
 					string pathSubKey = @"SOFTWARE\Calmelix\MultiPROBE II\" + version;
 					RegistryKey multiProbeVersionPathKey = Registry.LocalMachine.OpenSubKey(pathSubKey);
 					if (multiProbeVersionPathKey != null)
 					{
-						string pathString = multiProbeVersionPathKey.GetValue(PathvValue) as string;
+						string pathString = multiProbeVersionPathKey.GetValue(PathValue) as string;
 						multiProbeVersionPathKey.Close();
 						if (!string.IsNullOrEmpty(pathString))
 						{

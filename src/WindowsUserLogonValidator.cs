@@ -35,8 +35,8 @@ namespace DRALAREN.Guide.Common
                 ret = LogonUser(userName, // user name
                                 domainName, // domain
                                 password, // password
-                                (int)WindowsLogonProvider.LOGON32_LOGON_INTERACTIVE, // log on type
-                                (int)WindowsLogonService.LOGON32_PROVIDER_DEFAULT, // log on provider
+                                (int)WindowsLogonType.LOGON32_LOGON_INTERACTIVE, // log on type
+                                (int)WindowsLogonProvider.LOGON32_PROVIDER_DEFAULT, // log on provider
                                 ref token // access token
                                 );
                 if (!ret)
@@ -61,7 +61,7 @@ namespace DRALAREN.Guide.Common
             return ret;
         }
 
-        private enum WindowsLogonProvider : int
+        private enum WindowsLogonType : int
         {
             LOGON32_LOGON_INTERACTIVE = 2,
             LOGON32_LOGON_NETWORK = 3,
@@ -70,7 +70,7 @@ namespace DRALAREN.Guide.Common
             LOGON32_LOGON_UNLOCK = 7
         }
 
-        private enum WindowsLogonService : int
+        private enum WindowsLogonProvider : int
         {
             LOGON32_PROVIDER_DEFAULT = 0,
             LOGON32_PROVIDER_WINNT35 = 1,
