@@ -615,12 +615,12 @@ namespace DRALAREN.Guide.Common.Maestro
         [CLSCompliant(false)]
         public void GenerateMaestroMethodHierarchy(IProgram prog, ref List<IProgramVariable> progs, ref int sequenceID, int levelOfHierarchy, int parentID)
         {
-            IProgram prog1 = null;
+            IProgram childProgram = null;
             // The returned entries are "Name,SequenceId,LineTag" strings for each call instruction
             // in this method. levelOfHierarchy is raised by one inside the call, and because it is
             // passed by ref, this method's own local value changes too.
             IEnumerable<string> methodList = ConstructMethodSubHierarchy(prog, ref sequenceID, ref levelOfHierarchy, parentID, prog.CustomProperty, progs).Select(m => m).Distinct();
-            string[] Program_Id_Seq = null;
+            string[] methodParts = null;
             foreach (string methodData in methodList)
             {
                 // The depth limit stops runaway recursion when methods call each other in a cycle.
@@ -635,27 +635,27 @@ namespace DRALAREN.Guide.Common.Maestro
 
                 // Parse methodData
                 // methodData is a string of form "Name,SequenceId,LineTag"
-                Program_Id_Seq = methodData.Split(',');
+                methodParts = methodData.Split(',');
                 // A method name or line tag that contains a comma gives more than three parts, and
                 // that entry is skipped.
-                if (Program_Id_Seq.Length == 3)
+                if (methodParts.Length == 3)
                 {
                     // When several programs share the name, the last one in the list is used.
-                    prog1 = GetProgram(Program_Id_Seq[0], progs);
-                    ProcedureModel childprocedureModel = new ProcedureModel(Program_Id_Seq[0], levelOfHierarchy);
-                    var customPropStr = Program_Id_Seq[2];
+                    childProgram = GetProgram(methodParts[0], progs);
+                    ProcedureModel childProcedureModel = new ProcedureModel(methodParts[0], levelOfHierarchy);
+                    var customPropStr = methodParts[2];
                     if (!string.IsNullOrEmpty(customPropStr))
                     {
-                        childprocedureModel.DisplayName = customPropStr;
+                        childProcedureModel.DisplayName = customPropStr;
                     }
 
-                    // prog1 is null if no program has that name, and this line would then throw.
-                    childprocedureModel.Total = prog1.InstructionsCount;
-                    ProcedureList.Add(childprocedureModel);
+                    // childProgram is null if no program has that name, and this line would then throw.
+                    childProcedureModel.Total = childProgram.InstructionsCount;
+                    ProcedureList.Add(childProcedureModel);
                     // The child's sequence ID becomes the parent ID for its own children.
                     // sequenceID is shared by ref, so IDs stay unique across the whole tree: all
                     // direct children are numbered before any of them is descended into.
-                    GenerateMaestroMethodHierarchy(prog1, ref progs, ref sequenceID, levelOfHierarchy, Convert.ToInt32(Program_Id_Seq[1]));
+                    GenerateMaestroMethodHierarchy(childProgram, ref progs, ref sequenceID, levelOfHierarchy, Convert.ToInt32(methodParts[1]));
                 }
             }
         }
@@ -667,7 +667,7 @@ namespace DRALAREN.Guide.Common.Maestro
         public CategoryListViewModel LoadAvailableMaestroApplications()
         {
             System.Diagnostics.Trace.WriteLine("LoadAvailableMaestroApplications from Maestro - start");
-            CategoryListViewModel categoryListModel = new CategoryListViewModel();
+            CategoryListViewModel categoryListViewModel = new CategoryListViewModel();
             try
             {
                 CMaestroDBPersist maestroDbPersist = new CMaestroDBPersist(enumDBType.dbtLocalMSAccess);
@@ -696,7 +696,7 @@ namespace DRALAREN.Guide.Common.Maestro
                             categoryModel.ProtocolList.Add(protocolModel);
                         }
 
-                        categoryListModel.CategoryList.CategoryList.Add(categoryModel);
+                        categoryListViewModel.CategoryList.CategoryList.Add(categoryModel);
                     }
                 }
             }
@@ -706,7 +706,7 @@ namespace DRALAREN.Guide.Common.Maestro
             }
 
             System.Diagnostics.Trace.WriteLine("LoadAvailableMaestroApplications from Maestro - End");
-            return categoryListModel;
+            return categoryListViewModel;
         }
 
         /// <summary>
@@ -722,8 +722,8 @@ namespace DRALAREN.Guide.Common.Maestro
                 // layouts before it is saved.
                 if (guideData.Count == 0)
                 {
-                    List<IVariablesPool> layoutsApu = EditBuildEngine.WorkingApplication.GetLayouts();
-                    guideData = new List<ILabwareModel>(PopulateLabwareList(layoutsApu));
+                    List<IVariablesPool> layouts = EditBuildEngine.WorkingApplication.GetLayouts();
+                    guideData = new List<ILabwareModel>(PopulateLabwareList(layouts));
                 }
 
                 LabwareListModel labwareListModel = new LabwareListModel();
@@ -824,9 +824,9 @@ namespace DRALAREN.Guide.Common.Maestro
                 {
                     // Every non-null variable in a layout must be a deck locator position, or the
                     // Cast throws.
-                    foreach (IDeckLocatorPosition deckLocatorPostion in layout.Where(variable => variable != null).Cast<IDeckLocatorPosition>())
+                    foreach (IDeckLocatorPosition deckLocatorPosition in layout.Where(variable => variable != null).Cast<IDeckLocatorPosition>())
                     {
-                        string locatorDesignation = deckLocatorPostion.LocatorDesignation;
+                        string locatorDesignation = deckLocatorPosition.LocatorDesignation;
                         // Any use of A5, B5, C5 or row D forces the Sciclone deck image, whatever
                         // the instrument type.
                         if (locatorDesignation != null && (locatorDesignation == "A5" || locatorDesignation == "B5" || locatorDesignation == "C5" || locatorDesignation == "D1" || locatorDesignation == "D2" || locatorDesignation == "D3" || locatorDesignation == "D4" || locatorDesignation == "D5"))
@@ -872,9 +872,9 @@ namespace DRALAREN.Guide.Common.Maestro
             IProgram p = null;
             // The loop keeps overwriting p, so the last match wins, and null comes back if nothing
             // matches.
-            foreach (IProgramVariable _CurrentGroup in progs.Where(_CurrentGroup => _CurrentGroup.Program.Designation == name))
+            foreach (IProgramVariable programVariable in progs.Where(programVariable => programVariable.Program.Designation == name))
             {
-                p = _CurrentGroup.Program;
+                p = programVariable.Program;
             }
 
             return p;
@@ -1138,14 +1138,14 @@ namespace DRALAREN.Guide.Common.Maestro
                             {
                                 currentValue.Accessory = _editBuildEngine.GetAccessoryForAccessoryID(ref uniqueID);
 
-                                clsAccessory mAccessory = currentValue.Accessory;
-                                UpdateLabwareInfo(ref labware, mAccessory.AccessoryName, labwareLocation);
+                                clsAccessory accessory = currentValue.Accessory;
+                                UpdateLabwareInfo(ref labware, accessory.AccessoryName, labwareLocation);
 
-                                labware.LabwareID = mAccessory.AccessoryID;
-                                labware.Note = mAccessory.AccessoryDescription;
-                                labware.LabwareName = mAccessory.AccessoryName;
+                                labware.LabwareID = accessory.AccessoryID;
+                                labware.Note = accessory.AccessoryDescription;
+                                labware.LabwareName = accessory.AccessoryName;
                                 // Only adapter accessories get a support tile.
-                                if (mAccessory.AccessoryType == enumAccessoryType.eAccessory_Adapter)
+                                if (accessory.AccessoryType == enumAccessoryType.eAccessory_Adapter)
                                 {
                                     labware.SupportFileName = currentValue.Designation + "_" + DefaultSupportTile;
                                 }
