@@ -159,7 +159,7 @@ namespace DRALAREN.Guide.Common
 
             if (((IDataErrorInfo)newCategoryViewModel)["Name"] == null) // No data validation errors.
             {
-                oldCategoryViewModel.Name = ((CategoryViewModel)(newCategoryViewModel)).Name;
+                oldCategoryViewModel.Name = newCategoryViewModel.Name;
                 return true;
             }
 

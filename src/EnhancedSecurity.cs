@@ -183,7 +183,7 @@ namespace DRALAREN.Guide.Common
             if (m_enhancedSecurityEnabled)
             {
                 System.Diagnostics.Trace.WriteLine("GetCurrentContext");
-                securityContext = m_esController.GetPESServer().GetCurrentContext((int)INVALID_UID);
+                securityContext = m_esController.GetPESServer().GetCurrentContext(INVALID_UID);
             }
             return securityContext;
         }
@@ -318,7 +318,6 @@ namespace DRALAREN.Guide.Common
                                 }
                                 else
                                 {
-                                    result = false;
                                     // Register the application.
                                     result = LogonUser(m_ApplicationName);
                                 }
@@ -536,7 +535,6 @@ namespace DRALAREN.Guide.Common
 
                             if (result == false)
                             {
-                                result = false;
                                 strErrMsg = ESGroupMembershipFailed;
                                 // That was a security failure.
                                 m_esController.GetPESServer().Logoff(false);
@@ -690,7 +688,7 @@ namespace DRALAREN.Guide.Common
         private string IniReadValue(string path, string Section, string Key)
         {
             StringBuilder temp = new StringBuilder(/*RetVal*/ 255);
-            int i = GetPrivateProfileString(Section, Key, "", temp, /*RetVal*/ 255, path);
+            GetPrivateProfileString(Section, Key, "", temp, /*RetVal*/ 255, path);
             return temp.ToString();
         }
 

@@ -30,7 +30,6 @@ namespace DRALAREN.Guide.Common
 				// aspirate error is set to the synthetic code NoAspirateError.
 				SetField<bool>(ref _succeeded, false, "StepResults()");
 				SetField<string>(ref _aspirateError, NoAspirateError, "StepResults()");
-				SetField<bool>(ref _succeeded, false, "StepResults()");
 				return;
 			}
 			else
@@ -65,7 +64,6 @@ namespace DRALAREN.Guide.Common
 				// error is set to the synthetic NoDispenseError.
 				SetField<bool>(ref _succeeded, false, "StepResults()");
 				SetField<string>(ref _dispenseError, NoDispenseError, "StepResults()");
-				SetField<bool>(ref _succeeded, false, "StepResults()");
 			}
 			else
 			{

@@ -161,8 +161,6 @@ namespace DRALAREN.Guide.Common
 
 					protocolDone = !m_protocolRunning;
 					Trace.WriteLine(returnMessage + protocolDone);
-
-					protocolDone = !m_protocolRunning;
 				}
 				return protocolDone;
 			}
@@ -227,8 +225,6 @@ namespace DRALAREN.Guide.Common
 		public void Logon(string userName, string password, string domain)
 		{
 			m_winPREPApp.Logon(userName, password, domain);
-			string errorMessage = m_winPREPApp.ErrorMessage;
-			int errorCode = m_winPREPApp.ErrorCode;
 		}
 		public void SingleStep()
 		{
@@ -687,8 +683,7 @@ namespace DRALAREN.Guide.Common
 						}
 						catch (COMException ce)
 						{
-							int ce2 = ce.ErrorCode;
-							switch (ce2)
+							switch (ce.ErrorCode)
 							{
 								case 1002:
 									{
@@ -1028,7 +1023,7 @@ namespace DRALAREN.Guide.Common
 				if (!string.IsNullOrEmpty(version))
 				{
 					const string PathValue = "Path";
-					string pathSubKey = @"SOFTWARE\Calmelix\MultiPROBE II\" + version;
+					string pathSubKey = MultiProbePathKey + @"\" + version;
 					RegistryKey multiProbeVersionPathKey = Registry.LocalMachine.OpenSubKey(pathSubKey);
 					if (multiProbeVersionPathKey != null)
 					{

@@ -41,9 +41,8 @@ namespace DRALAREN.Guide.Common
                                 );
                 if (!ret)
                 {
-                    int ret1 = Marshal.GetLastWin32Error();
                     Win32Exception w32ex =
-                        new Win32Exception(ret1);
+                        new Win32Exception(Marshal.GetLastWin32Error());
 
                     error = w32ex.Message + ".";
                 }

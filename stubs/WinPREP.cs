@@ -86,7 +86,6 @@ namespace WinPREP
 		public string LoggedOnUser { get; private set; }
 		public string LoggedOnDomain { get; private set; }
 		public int ErrorCode { get; private set; }
-		public string ErrorMessage { get; private set; }
 
 		/// <summary>
 		/// The "level,name" lines of the open protocol, or null when none is open.
@@ -108,7 +107,7 @@ namespace WinPREP
 		{
 			LoggedOnUser = user;
 			LoggedOnDomain = domain;
-			SetError(0, string.Empty);
+			ErrorCode = 0;
 		}
 
 		/// <summary>
@@ -163,7 +162,7 @@ namespace WinPREP
 				runActive = m_runActive;
 				m_procedureRunning = m_runActive = Paused = false;
 				m_runId++;
-				SetError(AbortedStatus, "The run was aborted.");
+				ErrorCode = AbortedStatus;
 				Monitor.PulseAll(m_lock);
 			}
 			if (procedureRunning && ProcedureCompleted != null)
@@ -273,12 +272,6 @@ namespace WinPREP
 				openAtLevel[entries[i].Key] = entries[i].Value;
 				yield return new KeyValuePair<string, string>(entries[i].Value, parent);
 			}
-		}
-
-		private void SetError(int code, string message)
-		{
-			ErrorCode = code;
-			ErrorMessage = message;
 		}
 	}
 

@@ -231,7 +231,7 @@ namespace DRALAREN.Guide.Common.Maestro
             }
             catch (Exception e)
             {
-                System.Diagnostics.Trace.WriteLine("Error while shutdown Maestro client, MaestroModel.ShutDownClient - " + e.Message.ToString());
+                System.Diagnostics.Trace.WriteLine("Error while shutdown Maestro client, MaestroModel.ShutDownClient - " + e.Message);
                 // The client was not shut down.
                 return false;
             }
@@ -395,7 +395,6 @@ namespace DRALAREN.Guide.Common.Maestro
                 item.RuntimeVariableDefaultValue = variable.ValueImage;
                 item.RuntimeVariableName = variable.Designation;
                 item.HelpText = variable.Description;
-                item.Prompt = variable.Designation;
                 item.InitialDirectory = "N/A";
                 item.DefaultExtension = "N/A";
                 item.IsReadonly = false;
@@ -619,7 +618,7 @@ namespace DRALAREN.Guide.Common.Maestro
             // The returned entries are "Name,SequenceId,LineTag" strings for each call instruction
             // in this method. levelOfHierarchy is raised by one inside the call, and because it is
             // passed by ref, this method's own local value changes too.
-            IEnumerable<string> methodList = ConstructMethodSubHierarchy(prog, ref sequenceID, ref levelOfHierarchy, parentID, prog.CustomProperty, progs).Select(m => m).Distinct();
+            IEnumerable<string> methodList = ConstructMethodSubHierarchy(prog, ref sequenceID, ref levelOfHierarchy, parentID, prog.CustomProperty, progs).Distinct();
             string[] methodParts = null;
             foreach (string methodData in methodList)
             {

@@ -72,9 +72,7 @@ namespace DRALAREN.WPF.Framework
             {
                 foreach (UserQueryItem item in queryItems)
                 {
-                    DRALAREN.Guide.Common.IVariableModel vm = (DRALAREN.Guide.Common.IVariableModel)VariableModelFactory.Create(item);
-
-                    variableModelList.Add(vm);
+                    variableModelList.Add(VariableModelFactory.Create(item));
                 }
             }
             return variableModelList;
@@ -194,7 +192,7 @@ namespace DRALAREN.WPF.Framework
 
                 return (serializer.Deserialize(fs) as List<ActivityModel>).ConvertAll<IActivityModel>(delegate(ActivityModel activityModel)
                 {
-                    return (IActivityModel)activityModel;
+                    return activityModel;
                 });
             }
             catch (FileNotFoundException ex)
