@@ -225,7 +225,7 @@ namespace DRALAREN.Guide.Common
         private static string GetInstrumentId21CFR()
         {
             string[] instrumentList;
-            using (RegistryKey instrumentListKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\GalleVan\Pe21cfr\InstrumentList"))
+            using (RegistryKey instrumentListKey = Registry.LocalMachine.OpenSubKey(PE21CFR_REGISTRY_PATH + @"\InstrumentList"))
             {
                 instrumentList = instrumentListKey.GetSubKeyNames();
             }
