@@ -54,7 +54,7 @@ namespace DRALAREN.Guide.Common
 		#region Public Methods
 
 		/// <summary>
-		/// Ends the protocol runner thread, puts the lights back and closes WinPREP when
+		/// Ends the protocol runner thread and waits for it, puts the lights back and closes WinPREP when
 		/// CloseInstrumentControlSoftwareOnShutdown is set.
 		/// </summary>
 		public void Shutdown()
@@ -64,6 +64,13 @@ namespace DRALAREN.Guide.Common
 			// A runner waiting for a procedure leaves its run, then quits at the start event.
 			m_procedureCompletionEvent.Set();
 			m_startProtocolEvent.Set();
+
+			// Returns once the runner has ended, after it has stored the run's times. A runner that
+			// reports a 1003 error as completed may call here itself, and does not wait for itself.
+			if (Thread.CurrentThread != m_protocolExecutionThread)
+			{
+				m_protocolExecutionThread?.Join();
+			}
 
 			UninitializeLights(m_isStartedFromDesktop);
 

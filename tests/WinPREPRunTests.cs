@@ -148,10 +148,10 @@ public class WinPREPRunTests : IDisposable
 		Assert.Equal(new[] { "TypedStatus 0 4,Main", "TypedStatus 4 1", "TypedStatus 3 2,Main" }, events.Where(e => e.StartsWith("TypedStatus")));
 		Assert.DoesNotContain(events, e => e.StartsWith("TypedStatus 2"));
 
-		ProtocolTime stored = WaitForStoredTimes();
+		m_model.Shutdown();
+		ProtocolTime stored = ProtocolExecutionTimeLocator.Deserialize(Path.Combine(TestData.Dir, "ProtocolTimes.xml")).ProtocolTimes.Single(p => p.ProtocolName == m_protocol);
 		Assert.Equal(new[] { "Main", "Wash", "Rinse", "Finish" }, stored.ProcedureTimes.Select(p => p.ProcedureName));
 		Assert.Equal(2, stored.ProcedureTimes[0].CumulativeIterations);
-		m_model.Shutdown();
 
 		// A new model estimates from the stored times: 1 second for 2 iterations, 4 iterations left.
 		RecordingFrontEnd frontEnd = new RecordingFrontEnd();
@@ -178,28 +178,6 @@ public class WinPREPRunTests : IDisposable
 		times.ProcedureTimes.Add(new ProcedureTime { ProcedureName = "Main", Iterations = 2, ElapsedTime = 1, CumulativeElapsedTime = 5 });
 		Assert.Equal(0, times.GetRemainingTime("Other", 3));
 		Assert.Equal(1, times.GetRemainingTime("Main", 3));
-	}
-
-	private ProtocolTime WaitForStoredTimes()
-	{
-		DateTime end = DateTime.Now.AddSeconds(10);
-		while (true)
-		{
-			try
-			{
-				ProtocolExecutionTimeLocator locator = ProtocolExecutionTimeLocator.Deserialize(Path.Combine(TestData.Dir, "ProtocolTimes.xml"));
-				if (locator != null)
-				{
-					return locator.ProtocolTimes.Single(p => p.ProtocolName == m_protocol);
-				}
-			}
-			catch (InvalidOperationException)
-			{
-				// still being written
-			}
-			Assert.True(DateTime.Now < end, "ProtocolTimes.xml was not written");
-			Thread.Sleep(50);
-		}
 	}
 
 	[Fact]
@@ -230,7 +208,7 @@ public class WinPREPRunTests : IDisposable
 
 		Assert.True(model.IsShuttingDown);
 		Thread runner = (Thread)typeof(WinPREPModel).GetField("m_protocolExecutionThread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(model);
-		Assert.True(runner.Join(5000));
+		Assert.False(runner.IsAlive);
 		Assert.False(LightCommands.Instance.DimBlinking);
 		Assert.Equal(0, LightCommands.Instance.StatusIntensity);
 		Assert.NotSame(program, Script);
